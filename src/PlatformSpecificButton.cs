@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class PlatformSpecificButton : MonoBehaviour
+{
+	//===================================================================================
+	[SerializeField]
+	private bool enableAndroid;
+
+	[SerializeField]
+	private bool enableApple = true;
+
+	//===================================================================================
+	void OnEnable ()
+	{
+		gameObject.SetActive(enableAndroid);
+	}
+}

@@ -9,6 +9,7 @@ namespace CrossPromoSDK
     class ServerData : MonoBehaviour
     {
         private static ServerData _instance;
+        [SerializeField]
         private string serverURL = "https://crosspromo-dashboard.example/crossPromos.json";
         public event Action<List<CrossPromoModel>> OnDataLoadedSuccess;
         public event Action OnDataLoadedFailed;

@@ -64,6 +64,7 @@ namespace IAP
 			AndroidInAppPurchaseManager.ActionProductPurchased	+= OnAndroidProductPurchased;
 			AndroidInAppPurchaseManager.ActionProductConsumed	+= OnAndroidProductConsumed;
 			AndroidInAppPurchaseManager.ActionBillingSetupFinished 	+= OnBillingConnected;
+			PaymentManager.OnTransactionComplete				+= OnAppleTransactionComplete;
 
 			AndroidInAppPurchaseManager.Client.Connect ();
 		}

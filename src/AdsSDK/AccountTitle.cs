@@ -1,0 +1,6 @@
+namespace AdsSDK {
+	public enum AccountTitle {
+		CaldaTro,
+		RaldeRen
+	}
+}

@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// Each test starts the player afresh with the start's own scenes; what the player sees is read from the printed lines.
+public abstract class GameTest : IDisposable
+{
+    readonly TextWriter console = Console.Out;
+    readonly StringWriter printed = new StringWriter();
+
+    protected GameTest()
+    {
+        Host.Reset();
+        PlayerPrefs.DeleteAll();
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "GameTest" + Guid.NewGuid());
+        Console.SetOut(printed);
+        Scenes.Register();
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        Host.Reset();
+        if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
+    }
+
+    /// Runs the player's commands and gives what they printed.
+    protected string Run(params string[] commands)
+    {
+        printed.GetStringBuilder().Clear();
+        foreach (string command in commands) Commands.Run(command);
+        return printed.ToString();
+    }
+
+    protected string Boot()
+    {
+        printed.GetStringBuilder().Clear();
+        Scenes.Boot();
+        return printed.ToString();
+    }
+
+    /// Boots with a dashboard's data file out of reach, as when its server is down.
+    protected string BootWithout(string dataFile)
+    {
+        string path = Path.Combine(AppContext.BaseDirectory, "dashboard", dataFile);
+        File.Move(path, path + ".away");
+        try { return Boot(); }
+        finally { File.Move(path + ".away", path); }
+    }
+
+    protected static bool Shown(string name) { return GameObject.Find(name) != null; }
+
+    protected static object Field(object target, string name)
+    {
+        return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+    }
+
+    protected static void SetField(object target, string name, object value)
+    {
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+}

@@ -28,19 +28,27 @@ public abstract class GameTest : IDisposable
         if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
     }
 
+    /// What was printed since the last look.
+    protected string Take()
+    {
+        string text = printed.ToString();
+        printed.GetStringBuilder().Clear();
+        return text;
+    }
+
     /// Runs the player's commands and gives what they printed.
     protected string Run(params string[] commands)
     {
-        printed.GetStringBuilder().Clear();
+        Take();
         foreach (string command in commands) Commands.Run(command);
-        return printed.ToString();
+        return Take();
     }
 
     protected string Boot()
     {
-        printed.GetStringBuilder().Clear();
+        Take();
         Scenes.Boot();
-        return printed.ToString();
+        return Take();
     }
 
     /// Boots with a dashboard's data file out of reach, as when its server is down.

@@ -50,7 +50,7 @@ public static class Commands
         }
         if (type == null)
         {
-            Console.WriteLine("[Start] nothing is called " + name);
+            Console.WriteLine("[Start] nothing called " + name + " is on screen");
             return;
         }
 
@@ -79,7 +79,8 @@ public static class Commands
             }
             return;
         }
-        Console.WriteLine("[Start] " + type.Name + " has no " + method + " taking " + args.Count + " argument(s) like these");
+        Console.WriteLine("[Start] " + type.Name + (target == null && typeof(Component).IsAssignableFrom(type) ? " is not on screen"
+            : " has no " + method + " taking " + args.Count + " argument(s) like these"));
     }
 
     /// An argument is JSON for the parameter's type; a word that is not JSON is text.

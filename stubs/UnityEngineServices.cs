@@ -309,7 +309,7 @@ namespace UnityEngine.UI
             set
             {
                 image = value;
-                Console.WriteLine("[Image] " + name + " shows " + value?.name + " (" + value?.texture.width + "x" + value?.texture.height + ")");
+                Console.WriteLine("[Image] " + name + " shows " + (value == null ? "nothing" : (value.name + " " + value.texture.width + "x" + value.texture.height).Trim()));
             }
         }
     }

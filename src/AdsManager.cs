@@ -327,7 +327,7 @@ public class AdsManager : MonoBehaviour
 					isSuccessful = true;
 				}
 			} else if (vVideo [i].Equals (AdsProvider.Chartboost.ToString())) {
-				if (ChartboostSDK.Chartboost.hasRewardedVideo (ChartboostSDK.CBLocation.Default)) {
+				if (ChartboostSDK.Chartboost.hasInterstitial (CB_VideoLocation)) {
 					ChartboostSDK.Chartboost.showInterstitial (CB_VideoLocation);
 					isSuccessful = true;
 				}
@@ -358,7 +358,7 @@ public class AdsManager : MonoBehaviour
 
 		for (int i = 0; i < vRVid.Length; i++) {
 			if (vRVid [i].Equals (AdsProvider.UnityAds.ToString())) {
-				if (Advertisement.IsReady ()) {
+				if (Advertisement.IsReady (unityRewardedVideoZoneID)) {
 					ShowOptions showOpt = new ShowOptions ();
 					showOpt.resultCallback = OnUnityRewardedVideoShown;
 					Advertisement.Show (unityRewardedVideoZoneID, showOpt);

@@ -189,7 +189,8 @@ public class CrossPromoManager : MonoBehaviour
         }
 
         crossPromoAdIndex = UnityEngine.Random.Range(0, targetList.Count);
-        while (crossPromoAd == null)
+        int checkedCount = 0;
+        while (crossPromoAd == null && checkedCount++ < targetList.Count)
         {
             if (crossPromoInter == null || crossPromoInter.Model.ID != targetList[crossPromoAdIndex].ID)
             {
@@ -206,7 +207,7 @@ public class CrossPromoManager : MonoBehaviour
 
     private CrossPromoModel GetBannerCrossPromo()
     {
-        if (crossPromoBanners.Count >= crossPromoAds.Count - 1)
+        if (crossPromoAds == null || crossPromoBanners.Count >= crossPromoAds.Count - 1)
         {
             return null;
         }
@@ -382,6 +383,7 @@ public class CrossPromoManager : MonoBehaviour
     {
         this.crossPromoListView.gameObject.SetActive(false);
         this.isCrossPromoListDisplayed = false;
+        this.crossPromoListView.OnCrossPromoListShown += OnCrossPromoListShownHandler;
         if (OnMoreGamesPlayGameClicked != null)
         {
             OnMoreGamesPlayGameClicked();

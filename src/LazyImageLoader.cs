@@ -55,7 +55,7 @@ public class LazyImageLoader : MonoBehaviour
         yield return www;
         if (string.IsNullOrEmpty(www.error))
         {
-            byte[] data = www.texture.EncodeToPNG();
+            byte[] data = www.bytes;
             Utility.CreateDirectoryIfNotExists();
 
             File.WriteAllBytes(Utility.GetImageDownloadPath(imgRes.ImageName), data);

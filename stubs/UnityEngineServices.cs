@@ -80,7 +80,7 @@ namespace UnityEngine
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task<byte[]> download;
         readonly string url;
-        byte[] bytes;
+        byte[] data;
         string fault;
         bool done;
 
@@ -91,7 +91,7 @@ namespace UnityEngine
                 download = client.GetByteArrayAsync(url);
             else
             {
-                try { bytes = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, url.StartsWith("file://") ? url.Substring(7) : url)); }
+                try { data = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, url.StartsWith("file://") ? url.Substring(7) : url)); }
                 catch (Exception e) { fault = e.Message; }
                 done = true;
             }
@@ -103,7 +103,7 @@ namespace UnityEngine
             {
                 if (!done && download.IsCompleted)
                 {
-                    if (download.IsCompletedSuccessfully) bytes = download.Result;
+                    if (download.IsCompletedSuccessfully) data = download.Result;
                     else fault = download.Exception?.GetBaseException().Message ?? "cancelled";
                     done = true;
                 }
@@ -113,14 +113,16 @@ namespace UnityEngine
 
         public string error { get { return isDone ? fault : null; } }
 
-        public string text { get { return isDone && bytes != null ? System.Text.Encoding.UTF8.GetString(bytes) : string.Empty; } }
+        public string text { get { return isDone && data != null ? System.Text.Encoding.UTF8.GetString(data) : string.Empty; } }
+
+        public byte[] bytes { get { return isDone ? data : null; } }
 
         public Texture2D texture
         {
             get
             {
                 Texture2D t = new Texture2D(2, 2) { name = Path.GetFileName(url) };
-                if (isDone && bytes != null) t.LoadImage(bytes);
+                if (isDone && data != null) t.LoadImage(data);
                 return t;
             }
         }

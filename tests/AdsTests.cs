@@ -19,6 +19,10 @@ public class AdsTests : GameTest
         Assert.Equal(350, UIManager.SharedInstance.PlayerCash);
         Assert.Contains("[Text] MainMenuCash = 350", printed);
         Assert.Contains("[Text] HeroMenuCash = 350", printed);
+
+        SecurePlayerPrefs.SetString(Constants.UNITY_REWARDED_VIDEO_ZONE_KEY, string.Empty);
+        AdsManager.SharedInstance.Init();
+        Assert.Contains("[Ad] AdColony rewarded video", Run("UIManager.OnMainMenuEarnCashClicked"));
     }
 
     [Fact]

@@ -2,7 +2,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
 using CrossPromoSDK;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -50,6 +53,21 @@ public class CrossPromoTests : GameTest
         Assert.True(CrossPromoManager.SharedInstance.ShowMoreGamesIfLoaded());
         Assert.True(displayed && CrossPromoManager.SharedInstance.IsMoreGamesDisplayed() && Shown("Item5") && !Shown("Item6"));
         Assert.Contains("[URL] market://details?id=" + listed[1].AndroidID, Run("CrossPromoSDK.CrossPromoListView.OnItemClicked 1"));
+        Run("CrossPromoSDK.CrossPromoListView.OnPlayGameClicked");
+        displayed = false;
+        Assert.True(CrossPromoManager.SharedInstance.ShowMoreGamesIfLoaded());
+        Assert.True(displayed && CrossPromoManager.SharedInstance.IsMoreGamesDisplayed());
+    }
+
+    [Fact]
+    public void AListWithNoOtherGameBootsWithNoInterstitialAndTheEmptyMoreGamesHidden()
+    {
+        string path = Path.Combine(AppContext.BaseDirectory, "dashboard", "crossPromos.json");
+        string ownGameOnly = new JArray(JArray.Parse(File.ReadAllText(path)).Where(g => (long)g["_id"] == OwnGame)).ToString();
+
+        Assert.True(Task.Run(() => BootWithout("crossPromos.json", ownGameOnly)).Wait(TimeSpan.FromSeconds(10)));
+        Assert.False(CrossPromoManager.SharedInstance.ShowInterstitial());
+        Assert.True(Shown("MainMenu") && !Shown("CrossPromoMoreGames"));
     }
 
     [Fact]

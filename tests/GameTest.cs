@@ -25,6 +25,7 @@ public abstract class GameTest : IDisposable
     {
         Console.SetOut(console);
         Host.Reset();
+        foreach (string away in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "dashboard"), "*.away")) File.Move(away, away.Substring(0, away.Length - 5), true);
         if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
     }
 
@@ -51,13 +52,14 @@ public abstract class GameTest : IDisposable
         return Take();
     }
 
-    /// Boots with a dashboard's data file out of reach, as when its server is down.
-    protected string BootWithout(string dataFile)
+    /// Boots with a dashboard's data file out of reach, as when its server is down, or with another answer in its place.
+    protected string BootWithout(string dataFile, string answer = null)
     {
         string path = Path.Combine(AppContext.BaseDirectory, "dashboard", dataFile);
         File.Move(path, path + ".away");
+        if (answer != null) File.WriteAllText(path, answer);
         try { return Boot(); }
-        finally { File.Move(path + ".away", path); }
+        finally { File.Delete(path); File.Move(path + ".away", path); }
     }
 
     protected static bool Shown(string name) { return GameObject.Find(name) != null; }

@@ -34,6 +34,11 @@ public class MenuTests : GameTest
 
         Assert.True(Advertisement.IsReady());
         Assert.Contains("[Banner] AdMob SmartBanner at Bottom shown", printed);
+
+        Host.Reset();
+        printed = BootWithout("adSettings.json", "<html>Service Unavailable</html>");
+        Assert.Contains("[Scene] UI_Scene loaded", printed);
+        Assert.True(Advertisement.IsReady("rewardedVideo"));
     }
 
     [Fact]

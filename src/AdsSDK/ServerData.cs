@@ -21,15 +21,18 @@ namespace AdsSDK {
 			WWW www = new WWW(serverURL);
 			yield return www;
 
-			//on failure the last stored settings serve
+			//on failure, or an answer that is not the settings, the last stored settings serve
 			if (string.IsNullOrEmpty(www.error)) {
-				JToken data = JObject.Parse(www.text)[Constants.DATA_KEY];
-				foreach (string section in new string[] { Constants.AD_KEYS_ANDROID, Constants.AD_PREF_ANDROID, Constants.AD_PLACEMENTS_ANDROID }) {
-					foreach (JProperty setting in ((JObject)data[section]).Properties()) {
-						SecurePlayerPrefs.SetString(setting.Name, setting.Value.ToString());
+				try {
+					JToken data = JObject.Parse(www.text)[Constants.DATA_KEY];
+					foreach (string section in new string[] { Constants.AD_KEYS_ANDROID, Constants.AD_PREF_ANDROID, Constants.AD_PLACEMENTS_ANDROID }) {
+						foreach (JProperty setting in ((JObject)data[section]).Properties()) {
+							SecurePlayerPrefs.SetString(setting.Name, setting.Value.ToString());
+						}
 					}
+					SecurePlayerPrefs.Save();
+				} catch (System.Exception) {
 				}
-				SecurePlayerPrefs.Save();
 			}
 
 			AdsManager.SharedInstance.Init();

@@ -34,6 +34,7 @@ namespace CrossPromoSDK
                 else
                 {
                     items[i].gameObject.SetActive(false);
+                    OnItemImageLoaded();
                 }
             }
         }
@@ -67,7 +68,7 @@ namespace CrossPromoSDK
 
         private void OnItemImageLoaded()
         {
-            if (++loadedCount == models.Count)
+            if (++loadedCount == items.Length)
             {
                 // Cached: stays hidden until shown
                 gameObject.SetActive(false);

@@ -113,7 +113,7 @@ namespace UnityEngine
 
         public string error { get { return isDone ? fault : null; } }
 
-        public string text { get { return isDone && data != null ? System.Text.Encoding.UTF8.GetString(data) : string.Empty; } }
+        public string text { get { return bytes != null ? System.Text.Encoding.UTF8.GetString(bytes) : string.Empty; } }
 
         public byte[] bytes { get { return isDone ? data : null; } }
 
@@ -122,7 +122,7 @@ namespace UnityEngine
             get
             {
                 Texture2D t = new Texture2D(2, 2) { name = Path.GetFileName(url) };
-                if (isDone && data != null) t.LoadImage(data);
+                if (bytes != null) t.LoadImage(bytes);
                 return t;
             }
         }

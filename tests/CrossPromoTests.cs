@@ -62,8 +62,7 @@ public class CrossPromoTests : GameTest
     [Fact]
     public void AListWithNoOtherGameBootsWithNoInterstitialAndTheEmptyMoreGamesHidden()
     {
-        string path = Path.Combine(AppContext.BaseDirectory, "dashboard", "crossPromos.json");
-        string ownGameOnly = new JArray(JArray.Parse(File.ReadAllText(path)).Where(g => (long)g["_id"] == OwnGame)).ToString();
+        string ownGameOnly = new JArray(JArray.Parse(File.ReadAllText(Path.Combine(Dashboard, "crossPromos.json"))).Where(g => (long)g["_id"] == OwnGame)).ToString();
 
         Assert.True(Task.Run(() => BootWithout("crossPromos.json", ownGameOnly)).Wait(TimeSpan.FromSeconds(10)));
         Assert.False(CrossPromoManager.SharedInstance.ShowInterstitial());
@@ -89,7 +88,7 @@ public class CrossPromoTests : GameTest
         Run("UIManager.OnPauseGameClicked");
         LazyImageLoader loader = GameObject.Find("PauseMenuCrossPromo").GetComponent<LazyImageLoader>();
         Image image = loader.GetComponent<Image>();
-        string saved = Utility.GetImageDownloadPath("test"), hash = Utility.GetSHA1Hash(Path.Combine(AppContext.BaseDirectory, "dashboard/images/banner.png"));
+        string saved = Utility.GetImageDownloadPath("test"), hash = Utility.GetSHA1Hash(Path.Combine(Dashboard, "images", "banner.png"));
         Func<string, ImageResource> resource = h => ImageResource.CreateObjectFromDictionary(
             new Dictionary<string, object> { { "_imgName", "test" }, { "imageURL", "dashboard/images/banner.png" }, { "hash", h } });
 

@@ -9,6 +9,9 @@ using Xunit;
 /// Each test starts the player afresh with the start's own scenes; what the player sees is read from the printed lines.
 public abstract class GameTest : IDisposable
 {
+    /// The dashboards' data files, where the start reads them.
+    protected static readonly string Dashboard = Path.Combine(AppContext.BaseDirectory, "dashboard");
+
     readonly TextWriter console = Console.Out;
     readonly StringWriter printed = new StringWriter();
 
@@ -25,7 +28,7 @@ public abstract class GameTest : IDisposable
     {
         Console.SetOut(console);
         Host.Reset();
-        foreach (string away in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "dashboard"), "*.away")) File.Move(away, away.Substring(0, away.Length - 5), true);
+        foreach (string away in Directory.GetFiles(Dashboard, "*.away")) File.Move(away, away.Substring(0, away.Length - 5), true);
         if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
     }
 
@@ -55,7 +58,7 @@ public abstract class GameTest : IDisposable
     /// Boots with a dashboard's data file out of reach, as when its server is down, or with another answer in its place.
     protected string BootWithout(string dataFile, string answer = null)
     {
-        string path = Path.Combine(AppContext.BaseDirectory, "dashboard", dataFile);
+        string path = Path.Combine(Dashboard, dataFile);
         File.Move(path, path + ".away");
         if (answer != null) File.WriteAllText(path, answer);
         try { return Boot(); }

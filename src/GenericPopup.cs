@@ -31,7 +31,7 @@ public class GenericPopup : MonoBehaviour
 
     public PopupView Create(string heading, string body, string buttonTitle1, Action<GameObject> buttonClickEvent1, string buttonTitle2 = "", Action<GameObject> buttonClickEvent2 = null, string buttonTitle3 = "", Action<GameObject> buttonClickEvent3 = null)
     {
-        GameObject obj = Instantiate(popupPrefab, transform) as GameObject;
+        GameObject obj = Instantiate(popupPrefab, transform);
         obj.transform.localScale = Vector3.one;
         obj.transform.localPosition = Vector3.zero;
 

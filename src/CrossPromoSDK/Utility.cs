@@ -49,7 +49,7 @@ namespace CrossPromoSDK
 
         public static GameObject CreateChildUI(GameObject prefab, Transform parent)
         {
-            GameObject childUI = UnityEngine.Object.Instantiate(prefab, parent) as GameObject;
+            GameObject childUI = UnityEngine.Object.Instantiate(prefab, parent);
 
             // Set the scale
             childUI.transform.localScale = Vector3.one;

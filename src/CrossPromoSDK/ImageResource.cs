@@ -7,11 +7,9 @@ namespace CrossPromoSDK
     {
         private ImageResource()
         {
-            string temp = string.Empty;
-
-            Hash = temp;
-            ImageURL = temp;
-            ImageName = temp;
+            Hash = string.Empty;
+            ImageURL = string.Empty;
+            ImageName = string.Empty;
         }
 
         public static ImageResource CreateObjectFromDictionary(Dictionary<string, object> dict)

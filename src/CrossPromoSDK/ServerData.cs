@@ -72,8 +72,7 @@ namespace CrossPromoSDK
             for (int i = 0; i < serverList.Count; i++)
             {
                 Dictionary<string, object> dict = JsonConvert.DeserializeObject<Dictionary<string, object>>(serverList[i].ToString());
-                string gameId           = string.Empty;
-                gameId           = dict["androidID"].ToString();
+                string gameId           = dict["androidID"].ToString();
                 if (bool.Parse(dict["_isEnabled"].ToString()) && !string.IsNullOrEmpty(gameId)) //only if is enabled
                 {
                     CrossPromoModel model   = CrossPromoModel.CreateObjectFromDictionary(dict);

@@ -1,4 +1,3 @@
-// Jobs 4 (earn cash), 5 (interstitials), 6 (banners), 7 (more games, like us).
 using AdsSDK;
 using GoogleMobileAds.Api;
 using Secure;

@@ -1,4 +1,3 @@
-// Jobs 13 (cross-promo interstitial, banners, more games) and 14 (image cache).
 using System;
 using System.Collections.Generic;
 using System.IO;

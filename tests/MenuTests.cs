@@ -1,4 +1,3 @@
-// Jobs 1 (boot), 2 (menu flow), 3 (level select), 9 (pause, game over, level clear), 20 (platform button).
 using AdsSDK;
 using ChartboostSDK;
 using Secure;

@@ -1,4 +1,3 @@
-// Jobs 10 (no ads, cars, consumables), 11 (restore), 12 (product details).
 using SA.IOSNative.StoreKit;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,3 @@
-// Jobs 8 (rate us), 15 (secure prefs), 16 (local notifications), 17 (social share), 18 (generic popup), 19 (audio).
 using System.Globalization;
 using LocalNotifications;
 using Secure;

@@ -62,7 +62,7 @@ public abstract class GameTest : IDisposable
         File.Move(path, path + ".away");
         if (answer != null) File.WriteAllText(path, answer);
         try { return Boot(); }
-        finally { File.Delete(path); File.Move(path + ".away", path); }
+        finally { File.Move(path + ".away", path, true); }
     }
 
     protected static bool Shown(string name) { return GameObject.Find(name) != null; }
